@@ -13,6 +13,11 @@ namespace CustomBA
     {
         private const string REG_BASE = "HKEY_LOCAL_MACHINE\\Software\\RalnoRix Associates";
         public const string REG = REG_BASE + "\\FlexaTrace";
+        /// <summary>
+        /// Relative to HKEY_LOCAL_MACHINE: one subkey per extension, whose "Name" value is the
+        /// printer that extension's ticket data is sent to.
+        /// </summary>
+        public const string RegKeyRedirectedPrinters = "Software\\RalnoRix Associates\\FlexaTrace\\RedirectedPrinters";
         private const string REG_INSTALLDIR = "InstallDir";
 
         public const string FT_INIFILE = "ftrace.ini";

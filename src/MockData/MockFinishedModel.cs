@@ -1,5 +1,4 @@
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
-using Ookii.CommandLine;
 using System;
 using System.Web.Script.Serialization;
 

@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System.Linq;
 namespace CustomBA.Models
 {

@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System;
 using System.ComponentModel;
 namespace CustomBA.Models

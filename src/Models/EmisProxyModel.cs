@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System.Windows.Input;
 using System.Windows;
 

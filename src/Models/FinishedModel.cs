@@ -119,10 +119,10 @@ namespace CustomBA.Models
                         sb.Append("BriralixONE");
                         switch (this.Parent.InstallMode)
                         {
-                            case Ookii.CommandLine.EnumInstallMode.upgrade:
+                            case EnumInstallMode.upgrade:
                                 sb.Append(" has been upgraded successfully");
                                 break;
-                            case Ookii.CommandLine.EnumInstallMode.uninstall:
+                            case EnumInstallMode.uninstall:
                                 sb.Append(" has been uninstalled");
                                 break;
                             default:

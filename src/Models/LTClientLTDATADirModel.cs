@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System.Linq;
 using System.Windows;
 
@@ -17,8 +16,8 @@ namespace CustomBA.Models
 
         public override bool CanGoNext()
         {
-            // Next is blocked while CreateNewLTDATAMode is no; any other mode allows it.
-            return (Parent.CreateNewLTDATAMode != EnumCreateNewLTDATA.no);
+            // Next is blocked while CreateNewLTDATAMode is unknown; any other mode allows it.
+            return (Parent.CreateNewLTDATAMode != EnumCreateNewLTDATA.unknown);
         }
 
         public override bool IsVisible()

@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;

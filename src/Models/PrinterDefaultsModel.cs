@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 namespace CustomBA.Models
 {
     /// <summary>

@@ -52,13 +52,13 @@ namespace CustomBA.Models
         {
             switch (model.InstallMode)
             {
-                case Ookii.CommandLine.EnumInstallMode.install:
-                case Ookii.CommandLine.EnumInstallMode.add_ltdata:
-                case Ookii.CommandLine.EnumInstallMode.upgrade:
-                case Ookii.CommandLine.EnumInstallMode.repair:
-                case Ookii.CommandLine.EnumInstallMode.reinstall_ltdata:
+                case EnumInstallMode.install:
+                case EnumInstallMode.add_ltdata:
+                case EnumInstallMode.upgrade:
+                case EnumInstallMode.repair:
+                case EnumInstallMode.reinstall_ltdata:
                     return this.GetPresentState();
-                case Ookii.CommandLine.EnumInstallMode.uninstall:
+                case EnumInstallMode.uninstall:
                     return RequestState.Absent;
                 default:
                     // Modes not listed, for example check_update, leave Core untouched.

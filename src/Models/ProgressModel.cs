@@ -49,7 +49,7 @@ namespace CustomBA.Models
 
         public override string GetTitle()
         {
-            if (Parent.InstallMode== Ookii.CommandLine.EnumInstallMode.uninstall)
+            if (Parent.InstallMode== EnumInstallMode.uninstall)
                 return "Uninstalling";
             return "Installing";
         }

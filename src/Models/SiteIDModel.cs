@@ -29,6 +29,11 @@ namespace CustomBA.Models
 
                 onActivateFirstTime = false;
             }
+
+            if (active)
+            {
+                Parent.CheckSiteID();
+            }
         }
 
         public override bool HasErrors()

@@ -1,4 +1,3 @@
-using Ookii.CommandLine;
 using System;
 namespace CustomBA.Models
 {

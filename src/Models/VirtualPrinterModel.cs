@@ -59,7 +59,7 @@ namespace CustomBA.Models
         public override bool IsVisible()
         {
             // Shown only on a fresh install, for a checked extension that is valid for the client.
-            return Parent.InstallMode == Ookii.CommandLine.EnumInstallMode.install && extension.Checked && Parent.IsValidClientExtension(extension.ID);
+            return Parent.InstallMode == EnumInstallMode.install && extension.Checked && Parent.IsValidClientExtension(extension.ID);
         }
 
         public override string GetTitle()
