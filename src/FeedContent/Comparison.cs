@@ -13,7 +13,7 @@ namespace CustomBA.FeedContent
         public static bool MatchesCSV(string burnStr, string feedStr)
         {
             if (String.IsNullOrWhiteSpace(feedStr))
-                return Matches(burnStr, feedStr);
+                return Matches(burnStr, (feedStr ?? "").Trim());
 
             foreach(string s in feedStr.Split(','))
             {
