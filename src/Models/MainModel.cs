@@ -774,7 +774,7 @@ namespace CustomBA.Models
             ProductCode = StringVariable("WixBundleProviderKey");
 
             // Run from LTDATA\install, the LTDATA is the installer's own.
-            var installerLTDATA = Path.GetDirectoryName(Path.GetDirectoryName(Exe) ?? "");
+            var installerLTDATA = String.IsNullOrEmpty(Exe) ? null : Path.GetDirectoryName(Path.GetDirectoryName(Exe));
             UnderLTDATA = !String.IsNullOrEmpty(installerLTDATA) && File.Exists(Path.Combine(installerLTDATA, BriraLix.LT_INIFILE));
 
             var clientDir = BriraLix.GetClientInstallDir();
