@@ -42,6 +42,7 @@ namespace CustomBA.Models
         SiteIDResult siteIDResult;
 
         InstallState m_state = InstallState.Initialising;
+        volatile bool refreshQueued;
         bool planned, applyAfterPlan, applyStarted, cancelled, rebootRequired, finishing, autoNextQueued;
 
         public MainModel(CustomBootstrapperApp ba)
@@ -604,9 +605,15 @@ namespace CustomBA.Models
             if (nextCommand == null) return;
             if (!Dispatcher.CheckAccess())
             {
-                Dispatcher.BeginInvoke(new Action(RefreshCommands));
+                // Changes from the engine's thread share one pending refresh.
+                if (!refreshQueued)
+                {
+                    refreshQueued = true;
+                    Dispatcher.BeginInvoke(new Action(RefreshCommands));
+                }
                 return;
             }
+            refreshQueued = false;
             nextCommand.RaiseCanExecuteChanged();
             backCommand.RaiseCanExecuteChanged();
             cancelCommand.RaiseCanExecuteChanged();
@@ -713,9 +720,10 @@ namespace CustomBA.Models
 
                 ReadInstallMode();
                 ReadStartingValues();
+                var local = new Content(this);
                 foreach (var candidate in updateCandidates)
                 {
-                    if (new Content(this).MatchesJSON(candidate.Value))
+                    if (local.MatchesJSON(candidate.Value))
                     {
                         UpdateAvailable = new UpdateAvailableModel(this, candidate.Key, Content.CreateFeedContentFromJSON(candidate.Value).Message);
                         break;
