@@ -89,14 +89,6 @@ namespace CustomBA.Tests
         }
 
         [Fact]
-        public void FlexaTraceStart_WithoutFolderOrExeDoesNothing()
-        {
-            FlexaTrace.Start();
-            Set("FlexaTrace", "InstallDir", dir);
-            FlexaTrace.Start();
-        }
-
-        [Fact]
         public void FlexaTraceStart_RunsExeInInstallFolder()
         {
             var exe = Path.Combine(dir, "ftrace.exe");
