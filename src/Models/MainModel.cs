@@ -11,6 +11,7 @@ using System.Web;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
+using System.Xml.Linq;
 
 namespace CustomBA.Models
 {
@@ -34,10 +35,12 @@ namespace CustomBA.Models
         readonly ManualResetEvent filesInUseAnswered = new ManualResetEvent(false);
         readonly List<KeyValuePair<Version, string>> updateCandidates = new List<KeyValuePair<Version, string>>();
         readonly LTHttp http;
+        Dictionary<string, Version> packageVersions;
         RestartManager restartManager;
 
-        // The callbacks handed to lthttp.dll as function pointers, kept alive here.
-        LTHttp.IsValidSiteCallback siteIDCallback;
+        // The callbacks handed to lthttp.dll as function pointers, kept alive here; each site id
+        // callback until its own answer has run.
+        readonly HashSet<LTHttp.IsValidSiteCallback> siteIDCallbacks = new HashSet<LTHttp.IsValidSiteCallback>();
         LTHttp.PostTelemetryCallback telemetryCallback;
         SiteIDResult siteIDResult;
 
@@ -655,14 +658,17 @@ namespace CustomBA.Models
             string siteID = SiteID;
             siteIDResult = null;
             State = InstallState.Initialising;
-            siteIDCallback = result => Dispatcher.BeginInvoke(new Action(() =>
+            LTHttp.IsValidSiteCallback callback = null;
+            callback = result => Dispatcher.BeginInvoke(new Action(() =>
             {
+                siteIDCallbacks.Remove(callback);
                 if (siteID != SiteID) return;
                 LogMessage("Site id \"{0}\" is {1} {2}", siteID, result.Result, result.Error);
                 siteIDResult = result;
                 State = InstallState.Ready;
             }));
-            http.IsValidSiteID(siteID, siteIDCallback);
+            siteIDCallbacks.Add(callback);
+            http.IsValidSiteID(siteID, callback);
         }
 
         #endregion
@@ -691,7 +697,32 @@ namespace CustomBA.Models
         void OnDetectPackageComplete(object sender, DetectPackageCompleteEventArgs e)
         {
             Product product;
-            if (TryGetProduct(e.PackageId, out product)) product.PackageState = e.State;
+            if (!TryGetProduct(e.PackageId, out product)) return;
+            product.PackageState = e.State;
+            Version version;
+            if (e.State == PackageState.Present && PackageVersions.TryGetValue(e.PackageId, out version)) product.InstalledVersion = version;
+        }
+
+        /// <summary>
+        /// Each package's own version, read once from the BootstrapperApplicationData.xml that
+        /// Burn places beside the BA; a missing file or version leaves it unknown.
+        /// </summary>
+        Dictionary<string, Version> PackageVersions
+        {
+            get
+            {
+                if (packageVersions != null) return packageVersions;
+                packageVersions = new Dictionary<string, Version>();
+                var file = Path.Combine(Path.GetDirectoryName(typeof(MainModel).Assembly.Location), "BootstrapperApplicationData.xml");
+                if (!File.Exists(file)) return packageVersions;
+                XNamespace ns = "http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData";
+                foreach (var package in XDocument.Load(file).Root.Elements(ns + "WixPackageProperties"))
+                {
+                    Version version;
+                    if (Version.TryParse((string)package.Attribute("Version"), out version)) packageVersions[(string)package.Attribute("Package") ?? ""] = version;
+                }
+                return packageVersions;
+            }
         }
 
         void OnDetectRelatedMsiPackage(object sender, DetectRelatedMsiPackageEventArgs e)
