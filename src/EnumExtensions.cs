@@ -92,7 +92,7 @@ namespace CustomBA
         }
 
         /// <summary>
-        /// Null means no preference was declared. The catch path returns false, not null.
+        /// Null means no preference was declared.
         /// </summary>
         public static bool? ToRecommended(this Enum value)
         {
@@ -101,7 +101,7 @@ namespace CustomBA
                 var attribute = value.GetAttribute<RecommendedAttribute>();
                 return attribute != null ? attribute.Recommended : (bool?)null;
             }
-            catch { return false; }
+            catch { return null; }
         }
 
         /// <summary>

@@ -57,6 +57,7 @@ namespace CustomBA
                     };
 
                     p.Start();
+                    p.Dispose();
                 }
             }
         }

@@ -82,7 +82,7 @@ namespace CustomBA
 		{
 			LogMessage("SendTelemetry");
 			string unique_key = "telemetry";
-			LTHTTPRequest(userAgent, unique_key, "https://update.briralix.example/api/telemetry?action=add", data, Marshal.GetFunctionPointerForDelegate(telemetry_callback), Marshal.GetFunctionPointerForDelegate(callback));
+			LTHTTPRequest(userAgent, unique_key, "https://update.briralix.example/api/telemetry?action=add", data, Marshal.GetFunctionPointerForDelegate(telemetry_callback), callback == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(callback));
 		}
 
 		/// <summary>

@@ -173,6 +173,7 @@ namespace CustomBA
 								{
 									LogMessage("GetProcessTimes failed.");
 								}
+								process.Dispose();
 							}
 							else if (File.Exists(line))
 							{

@@ -17,8 +17,8 @@ namespace CustomBA.Models
         {
             // A missing key means not installed; otherwise the "installed" value must be 1,
             // defaulting to 0.
-            RegistryKey reg = Registry.LocalMachine.OpenSubKey(@"Software\Northwind Labs\QTEmisProxy");
-            this.m_installed = (reg == null) ? false : Convert.ToInt16(reg.GetValue("installed", 0)) == 1;
+            using (RegistryKey reg = Registry.LocalMachine.OpenSubKey(@"Software\Northwind Labs\QTEmisProxy"))
+                this.m_installed = (reg == null) ? false : Convert.ToInt16(reg.GetValue("installed", 0)) == 1;
         }
 
         string InstallDir

@@ -31,6 +31,7 @@ namespace CustomBA.Models
                     // metadata.
                     this.PrinterName = value.ToString();
                 }
+                reg.Close();
             }
         }
 

@@ -59,8 +59,8 @@ namespace CustomBA.Tests
 
         [Theory]
         [InlineData(Extensions.vision_appointment, true)]
-        [InlineData(Extensions.anglia, false)]
-        public void ToRecommended(Extensions e, bool expected)
+        [InlineData(Extensions.anglia, null)]
+        public void ToRecommended(Extensions e, bool? expected)
         {
             Assert.Equal(expected, e.ToRecommended());
         }
