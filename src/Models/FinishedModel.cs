@@ -44,13 +44,13 @@ namespace CustomBA.Models
                 case Enums.BurnResult.Success:
                 case Enums.BurnResult.SuccessRebootInitiated:
                 case Enums.BurnResult.SuccessRebootRequired:
-                    return String.Format("Finished Successfully");
+                    return "Finished Successfully";
                 case Enums.BurnResult.UserExit:
                 case Enums.BurnResult.NotExecuted:
                     return "Cancelled";
                 case Enums.BurnResult.Failure:
                 case Enums.BurnResult.ErrorFailNoActionReboot:
-                    return String.Format("Finished Unsuccessfully");
+                    return "Finished Unsuccessfully";
             }
             // Any other result gets an empty title.
             return "";
@@ -63,8 +63,8 @@ namespace CustomBA.Models
             {
                 if (m_errorText == null)
                 {
-                    // A FinalResult of 0 is treated like Failure, so errors are shown for it too.
-                    if (this.Parent.FinalResult == 0 || this.Parent.FinalResult == Enums.BurnResult.Failure)
+                    // Errors are listed after a success too, where FinishedText announces them.
+                    if (this.Parent.FinalResult == Enums.BurnResult.Success || this.Parent.FinalResult == Enums.BurnResult.Failure)
                     {
                         // Computed once and cached; errors added after the first read are not
                         // shown.
@@ -162,7 +162,7 @@ namespace CustomBA.Models
                             sb.Append(".");
                         return sb.ToString();
                     case Enums.BurnResult.UserExit:
-                        return String.Format("The installer has been exited by the user.");
+                        return "The installer has been exited by the user.";
                     case Enums.BurnResult.Failure:
                         if (Parent.BurnErrors.Count > 0)
                         {
