@@ -25,7 +25,7 @@ namespace CustomBA
         {
             // Made absolute here because the profile API treats a bare file name as relative to
             // the Windows folder.
-            Path = new FileInfo(IniPath).FullName.ToString();
+            Path = new FileInfo(IniPath).FullName;
         }
 
 

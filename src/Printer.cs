@@ -50,13 +50,13 @@ namespace CustomBA
         /// <summary>
         /// Built once on first access and then shared, so changes made by callers persist.
         /// </summary>
-        public System.Collections.Generic.List<int> ValidDensities
+        public List<int> ValidDensities
         {
             get
             {
                 if (m_validDensities == null)
                 {
-                    m_validDensities = new System.Collections.Generic.List<int>();
+                    m_validDensities = new List<int>();
                     for (int i = 1; i <= 30; i++)
                     {
                         m_validDensities.Add(i);

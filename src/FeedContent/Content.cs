@@ -97,8 +97,8 @@ namespace CustomBA.FeedContent
 
         public string ToJSON()
         {
-            System.IO.MemoryStream mem_stream = new System.IO.MemoryStream();
-            new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(Content)).WriteObject(mem_stream, this);
+            MemoryStream mem_stream = new MemoryStream();
+            new DataContractJsonSerializer(typeof(Content)).WriteObject(mem_stream, this);
             byte[] json = mem_stream.ToArray();
             mem_stream.Close();
             return Encoding.UTF8.GetString(json, 0, json.Length);
@@ -109,10 +109,8 @@ namespace CustomBA.FeedContent
         /// </summary>
         public static Content CreateFeedContentFromJSON(string json)
         {
-            Content content = new Content();
-            MemoryStream mstream = new MemoryStream(UTF8Encoding.UTF8.GetBytes(json));
-            System.Runtime.Serialization.Json.DataContractJsonSerializer feed_content_serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(content.GetType());
-            mstream.Position = 0;
+            MemoryStream mstream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+            DataContractJsonSerializer feed_content_serializer = new DataContractJsonSerializer(typeof(Content));
             Content other = feed_content_serializer.ReadObject(mstream) as Content;
             mstream.Close();
             return other;
